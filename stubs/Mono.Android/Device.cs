@@ -27,7 +27,7 @@ namespace AndroidHost
         public Device(string dataFolder, Assembly app)
         {
             Directory.CreateDirectory(dataFolder);
-            Environment.SetEnvironmentVariable("HOME", Path.GetFullPath(dataFolder));
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Path.GetFullPath(dataFolder));
             Host.Reset(app);
             launcher = app.GetTypes().Single(type => type.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
         }
