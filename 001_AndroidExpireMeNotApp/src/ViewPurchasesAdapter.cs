@@ -11,7 +11,6 @@ using Android.Graphics;
 using FeedWellCommon.DAL.Models.Entities;
 using Android.Content;
 
-using Java.Sql;
 using Java.Util;
 
 using Color = Android.Graphics.Color;
