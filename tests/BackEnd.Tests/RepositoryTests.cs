@@ -74,7 +74,7 @@ namespace BackEnd.Tests
             using (var db = new FeedWellSqlDatabase(DbPath))
             {
                 Assert.Equal("222", db.GetCodes().Single().Code);
-                Assert.Equal(1, db.GetPurchases().Count);
+                Assert.Single(db.GetPurchases());
             }
         }
     }

@@ -41,7 +41,7 @@ namespace BackEnd.Tests
 
                 db.RemovePurchase(purchase.Id);
                 Assert.Empty(db.GetCodePurchases(milkCode.Id));
-                Assert.Equal(1, db.GetPurchases().Count);
+                Assert.Single(db.GetPurchases());
             }
         }
     }
