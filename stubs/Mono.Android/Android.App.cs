@@ -158,7 +158,7 @@ namespace Android.App
 
     public class DatePickerDialog : AlertDialog
     {
-        internal DateTime Date;
+        internal readonly DateTime Date;
         private readonly EventHandler<DateSetEventArgs> callBack;
 
         public DatePickerDialog(Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth) : base(context)
@@ -172,7 +172,6 @@ namespace Android.App
         /// </summary>
         internal void Set(DateTime date)
         {
-            Date = date;
             Host.Dialog = null;
             callBack?.Invoke(this, new DateSetEventArgs(date));
         }

@@ -171,7 +171,7 @@ namespace AndroidHost
         /// The top activity's views that have an id, its lists' rows, the open dialog, and the
         /// toasts and notifications that came since the last print.
         /// </summary>
-        public string Screen()
+        private static string Screen()
         {
             var screen = new StringBuilder();
             var top = Host.Top;
