@@ -63,8 +63,10 @@ namespace FeedWellSqlData
         public void CreateProduct(ProductEntity productEntity)
         {
             // Id is copied from the entity, but the column is AutoIncrement, so SQLite-net assigns
-            // the id on insert.
-            conn.Insert(ProductData.ToProductData(productEntity));
+            // the id on insert; it is handed back to the entity.
+            ProductData productData = ProductData.ToProductData(productEntity);
+            conn.Insert(productData);
+            productEntity.Id = productData.Id;
         }
 
         public IReadOnlyCollection<IProductData> GetProducts()
@@ -121,7 +123,9 @@ namespace FeedWellSqlData
 
         public void CreateCode(CodeEntity codeEntity)
         {
-            conn.Insert(CodeData.ToCodeData(codeEntity));
+            CodeData codeData = CodeData.ToCodeData(codeEntity);
+            conn.Insert(codeData);
+            codeEntity.Id = codeData.Id;
         }
 
         public IReadOnlyCollection<ICodeData> GetCodes()
@@ -187,7 +191,9 @@ namespace FeedWellSqlData
 
         public void CreatePurchase(PurchaseEntity purchaseEntity)
         {
-            conn.Insert(PurchaseData.ToPurchaseData(purchaseEntity));
+            PurchaseData purchaseData = PurchaseData.ToPurchaseData(purchaseEntity);
+            conn.Insert(purchaseData);
+            purchaseEntity.Id = purchaseData.Id;
         }
 
         public IReadOnlyCollection<IPurchaseData> GetPurchases()

@@ -17,17 +17,18 @@ namespace BackEnd.Tests
             {
                 Assert.Subset(db.GetCollectionNames().ToHashSet(), new[] { "products", "codes", "purchases" }.ToHashSet());
 
-                db.CreateProduct(new ProductEntity { Name = "Milk" });
-                db.CreateProduct(new ProductEntity { Name = "Eggs" });
-                var milk = FeedWellRepository.GetProduct(db.GetProducts().Single(p => p.Name == "Milk").Id);
-                var eggs = FeedWellRepository.GetProduct(db.GetProducts().Single(p => p.Name == "Eggs").Id);
+                // Created entities take the ids of their rows, so their children point at them.
+                var milk = new ProductEntity { Name = "Milk" };
+                var eggs = new ProductEntity { Name = "Eggs" };
+                db.CreateProduct(milk);
+                db.CreateProduct(eggs);
                 Assert.Equal("Milk", db.GetProduct(milk.Id).Name);
 
-                db.CreateCode(new CodeEntity { Code = "111", Product = milk });
-                db.CreateCode(new CodeEntity { Code = "222", Product = eggs });
-                var milkCode = FeedWellRepository.GetCode(db.GetProductCodes(milk.Id).Single().Id);
-                var eggsCode = FeedWellRepository.GetCode(db.GetProductCodes(eggs.Id).Single().Id);
-                Assert.Equal("111", milkCode.Code);
+                var milkCode = new CodeEntity { Code = "111", Product = milk };
+                var eggsCode = new CodeEntity { Code = "222", Product = eggs };
+                db.CreateCode(milkCode);
+                db.CreateCode(eggsCode);
+                Assert.Equal("111", db.GetProductCodes(milk.Id).Single().Code);
                 Assert.Equal(milk.Id, db.GetCodeProduct(milkCode.Id).Id);
 
                 var expiration = DateTime.Now.Date.AddDays(3).AddTicks(123456789);

@@ -9,7 +9,7 @@ namespace FeedWellCommon.DAL.Models.Entities
     /// </summary>
     public class CodeEntity
     {
-        public int Id { get; private set; }
+        public int Id { get; internal set; }
         public ProductEntity Product { set; get; }
         public string Code { set; get; }
         public int NumFinished { set; get; }

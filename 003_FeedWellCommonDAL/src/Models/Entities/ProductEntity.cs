@@ -11,7 +11,7 @@ namespace FeedWellCommon.DAL.Models.Entities
     /// </summary>
     public class ProductEntity
     {
-        public int Id { get; private set; }
+        public int Id { get; internal set; }
         public string Name { set; get; }
         public IReadOnlyCollection<CodeEntity> Codes { get; internal set; }
 

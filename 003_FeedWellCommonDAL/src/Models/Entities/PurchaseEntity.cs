@@ -9,7 +9,7 @@ namespace FeedWellCommon.DAL.Models.Entities
     /// </summary>
     public class PurchaseEntity
     {
-        public int Id { get; private set; }
+        public int Id { get; internal set; }
         public CodeEntity Code { get; internal set; }
         public DateTime ExpirationDate { set; get; }
         public bool HasPurchaseDate { set; get; }
