@@ -21,8 +21,8 @@ namespace ExpireMeNotBusinessLogic
         public void UpdateProduct(ProductEntity productEntity)
         {
             var products = Products;
-            // Rejects any name already present, including the product's own current name.
-            if (products.Any(p => p.Name == productEntity.Name))
+            // Rejects a name already used by another product; keeping the current name is allowed.
+            if (products.Any(p => p.Name == productEntity.Name && p.Id != productEntity.Id))
             {
                 throw new InvalidOperationException("Product name already exists");
             }

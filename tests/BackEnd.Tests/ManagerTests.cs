@@ -42,6 +42,8 @@ namespace BackEnd.Tests
 
             eggs.Name = "Milk";
             Assert.Equal("Product name already exists", Assert.Throws<InvalidOperationException>(() => manager.UpdateProduct(eggs)).Message);
+            eggs.Name = "Eggs";
+            manager.UpdateProduct(eggs);
             eggs.Name = "Farm eggs";
             manager.UpdateProduct(eggs);
 
