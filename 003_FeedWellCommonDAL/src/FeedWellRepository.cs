@@ -90,9 +90,7 @@ namespace FeedWellCommon.DAL
 
         public static void CreateProduct(ProductEntity productEntity)
         {
-            // This disposes the shared lock at the end of the block rather than taking it, so the
-            // statics that follow are not serialized by it.
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 Validate(productEntity);
 
@@ -103,13 +101,13 @@ namespace FeedWellCommon.DAL
 
         public static ProductEntity GetProduct(int productId)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
                 return new ProductEntity(AppSystemDb.GetProduct(productId));
         }
 
         public static void UpdateProduct(ProductEntity productEntity)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 Validate(productEntity);
 
@@ -129,7 +127,7 @@ namespace FeedWellCommon.DAL
         /// </summary>
         public static void RemoveProduct(int productId)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 // Must remove this products codes before removing product.
                 var prodCodes = AppSystemDb.GetProductCodes(productId);
@@ -145,7 +143,7 @@ namespace FeedWellCommon.DAL
 
         public static void CreateProductCode(ProductEntity productEntity, CodeEntity codeEntity)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 // Attached before Validate because code validation also checks the owning
                 // product's name.
@@ -160,13 +158,13 @@ namespace FeedWellCommon.DAL
 
         public static CodeEntity GetCode(int codeId)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
                 return new CodeEntity(AppSystemDb.GetCode(codeId));
         }
 
         public static void UpdateCode(CodeEntity codeEntity)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 Validate(codeEntity);
 
@@ -180,7 +178,7 @@ namespace FeedWellCommon.DAL
 
         public static void RemoveCode(CodeEntity codeEntity)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 var productEntity = codeEntity.Product;
 
@@ -198,7 +196,7 @@ namespace FeedWellCommon.DAL
 
         public static void CreateCodePurchase(CodeEntity codeEntity, PurchaseEntity purchaseEntity)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 purchaseEntity.Code = codeEntity;
 
@@ -215,13 +213,13 @@ namespace FeedWellCommon.DAL
 
         public static PurchaseEntity GetPurchase(int purchaseId)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
                 return new PurchaseEntity(AppSystemDb.GetPurchase(purchaseId));
         }
 
         public static void UpdatePurchase(PurchaseEntity purchaseEntity)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 Validate(purchaseEntity);
                 
@@ -234,7 +232,7 @@ namespace FeedWellCommon.DAL
 
         public static void RemovePurchase(PurchaseEntity purchaseEntity)
         {
-            using(repoRwLock)
+            lock(repoRwLock)
             {
                 var codeEntity = purchaseEntity.Code;
 
@@ -358,8 +356,8 @@ namespace FeedWellCommon.DAL
             // Expects repoLock held by the caller.
             --numRepos;
 
-            if(numRepos == 0)
-                TryDisposeAppSystemDb();
+            // Each repository holds one count on the database as well.
+            TryDisposeAppSystemDb();
         }
 
         /// <summary>
