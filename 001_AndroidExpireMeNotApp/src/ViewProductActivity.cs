@@ -89,7 +89,7 @@ namespace AndroidExpireMeNotApp
             PurchaseEntity purchase = productEntity.Purchases.ElementAt(position);
             // The base class acts on the chosen menu item for this purchase.
             OnContextPurchaseSelected(id, purchase);
-            return base.OnOptionsItemSelected(item);
+            return true;
         }
 
         private void Expirations_ItemClick(object sender, AdapterView.ItemClickEventArgs e)

@@ -89,10 +89,12 @@ namespace AndroidExpireMeNotApp
         }
         /// <summary>
         /// purchaseEntity is only set once OnResume's load completes, so a long press before then,
-        /// or after a failed load, has no purchase to read.
+        /// or after a failed load, has no purchase to read and does nothing.
         /// </summary>
         private void Code_LongClick(object sender, View.LongClickEventArgs e)
         {
+            if (purchaseEntity == null)
+                return;
             CodeEntity code = purchaseEntity.Code;
             // This check prevents a division by zero, and codes with no finished purchases leave
             // the grid hidden.

@@ -64,9 +64,9 @@ namespace AndroidExpireMeNotApp
         }
         public override Java.Lang.Object GetItem(int position)
         {
-            // Returns a Java Date built from the short date string instead of the entity; callers
-            // that need the purchase use the indexer.
-            return new Java.Util.Date(ExpirationsList.ElementAt(position).ExpirationDate.ToShortDateString());
+            // Returns a Java Date of the expiration instead of the entity; callers that need the
+            // purchase use the indexer.
+            return new Java.Util.Date(new DateTimeOffset(ExpirationsList.ElementAt(position).ExpirationDate).ToUnixTimeMilliseconds());
         }
         public override PurchaseEntity this[int index] {
             get { return ExpirationsList.ElementAt(index); }

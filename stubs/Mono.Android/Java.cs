@@ -26,9 +26,9 @@ namespace Java.Util
     {
         internal readonly DateTime Value;
 
-        public Date(string date)
+        public Date(long milliseconds)
         {
-            Value = DateTime.Parse(date);
+            Value = DateTimeOffset.FromUnixTimeMilliseconds(milliseconds).LocalDateTime;
         }
     }
 }

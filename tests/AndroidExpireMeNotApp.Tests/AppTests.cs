@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 using AndroidExpireMeNotApp;
 using AndroidHost;
@@ -128,6 +129,14 @@ namespace AndroidExpireMeNotApp.Tests
             var screen = Run("row lstProducts 0", "row lstExpirations 0", "hold lblCode");
 
             Assert.Contains($"lblName: Milk\n  lblCode: 111\n  lblPurchaseDate: {Day(0).ToShortDateString()}\n  lblExpirationDate: {Day(4).ToShortDateString()}\n  prgExpiration: progress 0\n  grdCodeStats: (hidden)\n", screen);
+
+            // A purchase removed while its product's list still shows it fails to load, and a long
+            // press then leaves the screen as it is.
+            Run("back");
+            using (var db = new FeedWellSqlDatabase(Path.Combine(DataFolder, "feedwell.db3")))
+                db.RemovePurchase(db.GetPurchases().Single().Id);
+            Assert.Contains("dialog: Could not load\n", Run("row lstExpirations 0"));
+            Assert.StartsWith("ViewPurchaseActivity", Run("yes", "hold lblCode"));
         }
 
         [Fact]
