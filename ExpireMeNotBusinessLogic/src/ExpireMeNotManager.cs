@@ -14,15 +14,13 @@ namespace ExpireMeNotBusinessLogic
 
         public ProductEntity GetProduct(int productId)
         {
-            var product = FeedWellRepository.GetProduct(productId);
-            return product;
+            return FeedWellRepository.GetProduct(productId);
         }
 
         public void UpdateProduct(ProductEntity productEntity)
         {
-            var products = Products;
             // Rejects a name already used by another product; keeping the current name is allowed.
-            if (products.Any(p => p.Name == productEntity.Name && p.Id != productEntity.Id))
+            if (Products.Any(p => p.Name == productEntity.Name && p.Id != productEntity.Id))
             {
                 throw new InvalidOperationException("Product name already exists");
             }
@@ -37,28 +35,27 @@ namespace ExpireMeNotBusinessLogic
 
         public PurchaseEntity GetPurchase(int purchaseId)
         {
-            var product = FeedWellRepository.GetPurchase(purchaseId);
-            return product;
+            return FeedWellRepository.GetPurchase(purchaseId);
         }
 
         public void AddProductPurchase(string name, string code, DateTime expiration, bool purchasedToday)
         {
-            Func<ProductEntity, bool> condition = p => p.Name == name;
-            var product = Products.SingleOrDefault(condition);
+            Func<ProductEntity, bool> hasName = p => p.Name == name;
+            var product = Products.SingleOrDefault(hasName);
             if (product == null)
             {
                 // The product is re-read after creation so the instance with its Codes collection
                 // comes from the repository.
                 FeedWellRepository.CreateProduct(new ProductEntity {Name = name});
-                product = Products.Single(condition);
+                product = Products.Single(hasName);
             }
 
-            Func<CodeEntity, bool> condition2 = c => c.Code == code;
-            var myCode = product.Codes.SingleOrDefault(condition2);
+            Func<CodeEntity, bool> hasCode = c => c.Code == code;
+            var myCode = product.Codes.SingleOrDefault(hasCode);
             if (myCode == null)
             {
                 FeedWellRepository.CreateProductCode(product, new CodeEntity {Code = code});
-                myCode = product.Codes.Single(condition2);
+                myCode = product.Codes.Single(hasCode);
             }
 
             FeedWellRepository.CreateCodePurchase(myCode, new PurchaseEntity
