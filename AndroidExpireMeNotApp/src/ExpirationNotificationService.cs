@@ -39,12 +39,12 @@ namespace AndroidExpireMeNotApp
             // twice.
             var productsExpiringInAWeek = purchases.Where(p => p.DaysTillExpired < 7 && p.DaysTillExpired > 0).Select(p => p.Code.Product.Name).Distinct().ToList();
             var numberOfProductsExpiringToday = productsExpiringToday.Count();
-            var numberOfProductsExpiringinAWeek = productsExpiringInAWeek.Count();
-            if (numberOfProductsExpiringToday > 0 || numberOfProductsExpiringinAWeek > 0)
+            var numberOfProductsExpiringInAWeek = productsExpiringInAWeek.Count();
+            if (numberOfProductsExpiringToday > 0 || numberOfProductsExpiringInAWeek > 0)
             {
                 // Plural title when the two counts sum above one, e.g. one today plus one this
                 // week gives 2.
-                string titleString = (numberOfProductsExpiringToday + numberOfProductsExpiringinAWeek) > 1 ?
+                string titleString = (numberOfProductsExpiringToday + numberOfProductsExpiringInAWeek) > 1 ?
                     Resources.GetString(Resource.String.notification_messages_title_product_expired_p)
                     : Resources.GetString(Resource.String.notification_messages_title_product_expired_s);
 
@@ -60,13 +60,13 @@ namespace AndroidExpireMeNotApp
                 }
 
                 var nextWeekMessage = string.Empty;
-                if (numberOfProductsExpiringinAWeek > 1)
+                if (numberOfProductsExpiringInAWeek > 1)
                 {
                     // The wording picked here depends on whether a today part precedes it in the
                     // same message.
-                    nextWeekMessage = string.Format("{0} {1}", numberOfProductsExpiringinAWeek, numberOfProductsExpiringToday > 0 ? Resources.GetString(Resource.String.notification_messages_conjugation_p): Resources.GetString(Resource.String.notification_messages_conjugation_s));
+                    nextWeekMessage = string.Format("{0} {1}", numberOfProductsExpiringInAWeek, numberOfProductsExpiringToday > 0 ? Resources.GetString(Resource.String.notification_messages_conjugation_p): Resources.GetString(Resource.String.notification_messages_conjugation_s));
                 }
-                else if (numberOfProductsExpiringinAWeek == 1)
+                else if (numberOfProductsExpiringInAWeek == 1)
                 {
                     nextWeekMessage = string.Format("{0} {1}", productsExpiringInAWeek.Single(), Resources.GetString(Resource.String.notification_messages_message_product_expired_between));
                 }

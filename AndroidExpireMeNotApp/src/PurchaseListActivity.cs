@@ -28,7 +28,7 @@ namespace AndroidExpireMeNotApp
                             try
                             {
                                 // move the heavy lifting to another thread so the app won't hang
-                                await Task.Run((() => EmnManager.FinishPurchase(purchaseEntity, t)));
+                                await Task.Run(() => EmnManager.FinishPurchase(purchaseEntity, t));
 
                                 // Recreate reloads the activity so the list shows the purchase as
                                 // finished.
@@ -88,10 +88,10 @@ namespace AndroidExpireMeNotApp
                             {
                                 ShowError(Resource.String.error_message_error, ex.Message);
                             }
-                        }, Resource.String.dialog_answer_no, new EventHandler<Android.Content.DialogClickEventArgs>((senderAlert, args) =>
+                        }, Resource.String.dialog_answer_no, (senderAlert, args) =>
                         {
                             // Do nothing
-                        }));
+                        });
                     break;
             }
         }
